@@ -25,7 +25,7 @@ public class Junk : MonoBehaviour
             return;
 
         PickUpJunk();
-        OnPickedUp();
+        OnPickedUp?.Invoke();
     }
 
     private void PickUpJunk()

@@ -15,14 +15,15 @@ public class MainMenuManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
-    public string Username { get; }
+    public string Username { get { return username; } }
 
     /// <summary>
-    /// Always returns true, so EnterGame always loads the scene.
+    /// Takes the typed name and answers whether there is one, so an empty name keeps the menu.
     /// </summary>
     public bool GetUsername()
     {
-        return true;
+        username = usernameInput.text;
+        return username != string.Empty;
     }
 
     public void EnterGame()

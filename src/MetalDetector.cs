@@ -23,8 +23,8 @@ public class MetalDetector : MonoBehaviour
     private AudioClip[] SFXs;
 
     /// <summary>
-    /// Filled by trigger enter and exit. Entries become null when a tracked object is destroyed
-    /// inside the range.
+    /// Filled by trigger enter and exit. An object destroyed inside the range leaves a null entry,
+    /// which UpdateDelay drops.
     /// </summary>
     private List<MetalObject> _metalObjectsInRange;
     private SphereCollider _collider;
@@ -84,10 +84,10 @@ public class MetalDetector : MonoBehaviour
     /// </summary>
     private void UpdateDelay()
     {
+        _metalObjectsInRange.RemoveAll(_metal => _metal == null);
         if (_metalObjectsInRange.Count > 0)
         {
-            // Starts longer than MaxRange. If every entry is null it stays there: with MaxRange 10
-            // the length is about 19.05, and the curve input is about 1.9.
+            // Starts longer than MaxRange.
             _dirToNearest = Vector3.one * (MaxRange + 1);
             for (int i = 0; i < _metalObjectsInRange.Count; i++)
             {

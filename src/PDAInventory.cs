@@ -40,8 +40,10 @@ public class PDAInventory : MonoBehaviour
 
     private void OnEnable()
     {
-        // Events only arrive while the PDA is enabled, so the lists may be out of date when it
-        // opens.
+        // Events only arrive while the PDA is enabled, so both lists are filled each time it opens.
+        player = FindObjectOfType<PlayerData>();
+        RefreshUI();
+        RefreshStatsUI();
         PlayerData.OnAddItemEvent += RefreshUI;
         PlayerData.OnStatChanged += RefreshStatsUI;
         Health.OnHealthChanged += RefreshHealth;
