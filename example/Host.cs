@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Host
 {
-    public const int GroundLayer = 8, PlayerLayer = 9;
+    const int GroundLayer = 8, PlayerLayer = 9;
     const float WalkSpeed = 4, SecondsAfterCommand = 0.1f;
 
     static readonly Dictionary<string, (Component label, Action click)> buttons = new Dictionary<string, (Component, Action)>();

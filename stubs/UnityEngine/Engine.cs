@@ -120,7 +120,7 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
-            if (c == null || c.gameObject.asset || !c.gameObject.activeInHierarchy)
+            if (c.gameObject.asset || !c.gameObject.activeInHierarchy)
                 return;
             if (!c.awake)
             {
