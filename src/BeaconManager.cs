@@ -51,7 +51,9 @@ public class BeaconManager : MonoBehaviour
         if (!Input.GetMouseButtonDown(0))
             return;
 
-        if (player.UseItemInInventory(BeaconPrefab.GetComponent<Item>().item, 1))
+        // A click that misses the ground uses no beacon.
+        if (Physics.Raycast(Camera.ScreenPointToRay(Input.mousePosition), out RaycastHit _, 999f, ObstacleMask) &&
+            player.UseItemInInventory(BeaconPrefab.GetComponent<Item>().item, 1))
         {
             PlaceBeacon();
             OnBeaconPlaced?.Invoke(coords);

@@ -151,7 +151,7 @@ public class GameTests
     public void BeaconsSnapToTheGridUseTheInventoryAndNotThroughTheOpenPDA()
     {
         Run("type Ann", "enter");
-        Assert.DoesNotContain("beacon at", Run("key Tab", "click 400 300", "key Tab"));
+        Assert.DoesNotContain("beacon at", Run("key Tab", "click 400 300", "key Tab", "walk -18 -18", "click 400 0", "walk -10 -10"));
         var _placed = Run("click 400 300", "click 360 300", "click 400 300");
         Assert.Equal("beacon at (-9.00, 0.00, -9.00)\nbeacon at (-12.00, 0.00, -9.00)\n", _placed);
         Assert.Empty(Player.inventory.Container);
