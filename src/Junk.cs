@@ -15,15 +15,18 @@ public class Junk : MonoBehaviour
     [SerializeField]
     private Animator Animator;
 
+    private bool _pickedUp;
+
     /// <summary>
     /// Only objects on a layer in PlayerMask pick up junk. The check tests that layer's bit in the
-    /// mask.
+    /// mask. Only the first touch pays.
     /// </summary>
     private void OnCollisionEnter(Collision collision)
     {
-        if ((PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
+        if (_pickedUp || (PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
             return;
 
+        _pickedUp = true;
         PickUpJunk();
         OnPickedUp?.Invoke();
     }

@@ -27,11 +27,17 @@ public class Mine : MetalObject
     [SerializeField]
     private Animator Animator;
 
+    private bool _activated;
+
+    /// <summary>
+    /// Only the first touch starts the explosion.
+    /// </summary>
     private void OnCollisionEnter(Collision collision)
     {
-        if ((PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
+        if (_activated || (PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
             return;
 
+        _activated = true;
         StartCoroutine(Explode());
     }
 

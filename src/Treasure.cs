@@ -18,14 +18,17 @@ public class Treasure : MonoBehaviour
     [SerializeField]
     private Animator Animator;
 
+    private bool _won;
+
     /// <summary>
-    /// Only objects on a layer in PlayerMask trigger the win.
+    /// Only objects on a layer in PlayerMask trigger the win, and only the first touch does.
     /// </summary>
     private void OnCollisionEnter(Collision collision)
     {
-        if ((PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
+        if (_won || (PlayerMask.value & (1 << collision.gameObject.layer)) == 0)
             return;
 
+        _won = true;
         StartCoroutine(Win());
     }
 

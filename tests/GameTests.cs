@@ -105,10 +105,19 @@ public class GameTests
     public void AMineHurtsByDistanceAfterItsDelayUnlessThePlayerLeaves()
     {
         var _mine = EnterWithOnly<Mine>();
-        StandBy(_mine, 1, 0);
-        Run("wait 1.5");
-        Player.transform.position = new Vector3(-10, 0.5f, -10);
-        Assert.Contains("sound: explosion", Run("wait 1"));
+        var _played = Capture(() =>
+        {
+            StandBy(_mine, 1, 0);
+            Run("wait 0.5");
+            Player.transform.position = new Vector3(-10, 0.5f, -10);
+            Run("wait 0.5");
+            StandBy(_mine, 1, 0);
+            Run("wait 0.5");
+            Player.transform.position = new Vector3(-10, 0.5f, -10);
+            Run("wait 1");
+        });
+        Assert.Single(Regex.Matches(_played, "sound: mine click"));
+        Assert.Contains("sound: explosion", _played);
         Assert.Equal(100, Player.GetComponent<Health>().Value);
 
         Host.Start(1);
@@ -138,11 +147,16 @@ public class GameTests
     [Fact]
     public void TheTreasureWinsAndTheMenuLoadsAfterItsDelay()
     {
-        var _won = false;
-        Treasure.OnGameWon = () => _won = true;
-        StandBy(EnterWithOnly<Treasure>(), 0, 0);
-        Assert.DoesNotContain("scene: Menu", Run("wait 2.5"));
-        Assert.True(_won);
+        var _wins = 0;
+        Treasure.OnGameWon = () => _wins++;
+        var _treasure = EnterWithOnly<Treasure>();
+        StandBy(_treasure, 0, 0);
+        Run("wait 0.5");
+        Player.transform.position = new Vector3(-10, 0.5f, -10);
+        Run("wait 0.1");
+        StandBy(_treasure, 0, 0);
+        Assert.DoesNotContain("scene: Menu", Run("wait 1.9"));
+        Assert.Equal(1, _wins);
         Assert.Contains("scene: Menu", Run("wait 1"));
         Assert.Null(Player);
     }
