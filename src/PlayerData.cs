@@ -25,13 +25,17 @@ public class PlayerData : MonoBehaviour
 
     /// <summary>
     /// When the level was entered through the menu, the menu object is still there and the player
-    /// takes the name typed into it.
+    /// takes the name typed into it. The menu object then goes, so the next visit to the menu
+    /// hands on its own name.
     /// </summary>
     private void Awake()
     {
         var _menu = FindObjectOfType<MainMenuManager>();
         if (_menu != null)
+        {
             name = _menu.Username;
+            Destroy(_menu.gameObject);
+        }
     }
 
     public void AddItem(ItemObject _item, int _count)

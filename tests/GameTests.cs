@@ -159,6 +159,7 @@ public class GameTests
         Assert.Equal(1, _wins);
         Assert.Contains("scene: Menu", Run("wait 1"));
         Assert.Null(Player);
+        Assert.Contains("scene: PDA\n| Bob\n", Run("type Bob", "enter", "key Tab", "show"));
     }
 
     [Fact]
