@@ -140,7 +140,7 @@ public class MapGenerator : MonoBehaviour
         // Before Start, _mapData is a default struct with null Fields, and DrawGizmos returns
         // early on that.
         if (ShowMapData)
-            _mapData.DrawGizmos(Spacing, OffsetWeight);
+            _mapData.DrawGizmos(transform.position, Spacing, OffsetWeight);
     }
 
     /// <summary>
@@ -211,7 +211,7 @@ public class MapGenerator : MonoBehaviour
             return (FieldType)Fields[x, y];
         }
 
-        public void DrawGizmos(float spacing, float offsetWeight)
+        public void DrawGizmos(Vector3 origin, float spacing, float offsetWeight)
         {
             if (Fields == null)
                 return;
@@ -222,7 +222,7 @@ public class MapGenerator : MonoBehaviour
             {
                 for (int y = 0; y < Height; y++)
                 {
-                    var _pos = new Vector3(x, 0, y) * spacing + Offsets[x, y] * offsetWeight;
+                    var _pos = origin + new Vector3(x, 0, y) * spacing + Offsets[x, y] * offsetWeight;
                     switch (Fields[x, y])
                     {
                         case 0:
