@@ -165,7 +165,7 @@ public class MapGenerator : MonoBehaviour
             // Every cell starts as Empty (-1), because the default 0 would read as Mine.
             for (int x = 0; x < Fields.GetLength(0); x++)
                 for (int y = 0; y < Fields.GetLength(1); y++)
-                    Fields[x, y] = -1;
+                    Fields[x, y] = (int)FieldType.Empty;
         }
 
         public void GenerateOffsets(float maxOffsetX, float maxOffsetY)
@@ -183,7 +183,7 @@ public class MapGenerator : MonoBehaviour
             int _randY = UnityEngine.Random.Range(0, Height);
 
             // Unless overriding, an occupied cell fails and the caller picks a new random cell.
-            if (!overrideNonEmpty && Fields[_randX, _randY] != -1)
+            if (!overrideNonEmpty && GetFieldAt(_randX, _randY) != FieldType.Empty)
                 return false;
 
             Fields[_randX, _randY] = (int)type;
@@ -223,18 +223,18 @@ public class MapGenerator : MonoBehaviour
                 for (int y = 0; y < Height; y++)
                 {
                     var _pos = origin + new Vector3(x, 0, y) * spacing + Offsets[x, y] * offsetWeight;
-                    switch (Fields[x, y])
+                    switch (GetFieldAt(x, y))
                     {
-                        case 0:
+                        case FieldType.Mine:
                             Gizmos.color = Color.black;
                             break;
-                        case 1:
+                        case FieldType.Junk:
                             Gizmos.color = Color.red;
                             break;
-                        case -1:
+                        case FieldType.Empty:
                             Gizmos.color = Color.white;
                             break;
-                        case 2:
+                        case FieldType.Treasure:
                             Gizmos.color = Color.yellow;
                             break;
                     }
