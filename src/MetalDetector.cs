@@ -124,17 +124,17 @@ public class MetalDetector : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        if (!other.TryGetComponent<MetalObject>(out var _go))
+        if (!other.TryGetComponent<MetalObject>(out var _metal))
             return;
 
-        _metalObjectsInRange.Add(_go);
+        _metalObjectsInRange.Add(_metal);
     }
     private void OnTriggerExit(Collider other)
     {
-        if (!other.TryGetComponent<MetalObject>(out var _go))
+        if (!other.TryGetComponent<MetalObject>(out var _metal))
             return;
 
         // Removes a single matching entry.
-        _metalObjectsInRange.Remove(_go);
+        _metalObjectsInRange.Remove(_metal);
     }
 }
